@@ -1,0 +1,92 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+
+namespace Messaging
+{
+    public class MonoUDPMessenger : IUDPMessenger
+    {
+        private IPEndPoint		ReceiveEndPoint;			// iPEndPoint instance
+
+        private UdpClient		ReceiverUdpClient;			// UDP-client instance responsible for receiving messages
+        private UdpClient		SenderUdpClient;			// UDP-client instance responsible for sending messages
+
+        private int receivePort;
+        private IUDPMessengerDelegate messengerDelegate;
+
+        public void Initialize(int receivePort, IUDPMessengerDelegate messengerDelegate)
+        {
+            this.receivePort = receivePort;
+            this.messengerDelegate = messengerDelegate;
+            this.ReceiverUdpClient = new UdpClient (receivePort);
+            this.SenderUdpClient = new UdpClient ();
+            this.ReceiveEndPoint = new IPEndPoint (IPAddress.Broadcast, receivePort);
+
+            this.ReceiverUdpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            this.ReceiverUdpClient.EnableBroadcast = true;
+            this.SenderUdpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            this.SenderUdpClient.EnableBroadcast = true;
+
+            StartWatchingForUDPBroadcasts ();
+        }
+
+        public void Close()
+        {
+            if (this.SenderUdpClient != null) {
+                this.SenderUdpClient.Close ();
+            }
+            if (this.ReceiverUdpClient != null) {
+                this.ReceiverUdpClient.Close ();
+            }
+        }
+
+        public void SendData(byte[] data)
+        {
+            IPEndPoint remoteEndPoint = new IPEndPoint (IPAddress.Broadcast, this.receivePort);
+            this.SenderUdpClient.BeginSend (data, data.Length, remoteEndPoint, SendDataCallback, null);
+        }
+
+
+
+
+        // ----------- Designated Event Methods
+
+        private void StartWatchingForUDPBroadcasts()
+        {
+            if (this.ReceiverUdpClient != null) {
+                this.ReceiverUdpClient.BeginReceive (ReceiveDataCallback, null);
+            }
+        }
+
+
+
+
+
+        // ----------- CALLBACK FUNCTIONS
+
+        //Gets called during Receive.
+        private void ReceiveDataCallback(IAsyncResult ar)
+        {
+            if (this.ReceiverUdpClient != null) {
+                byte[] data = this.ReceiverUdpClient.EndReceive(ar, ref this.ReceiveEndPoint);
+
+                if (this.messengerDelegate != null) {
+                    this.messengerDelegate.DidReceiveData (data);
+                }
+
+                // Keep listening
+                if (this.ReceiverUdpClient != null) {
+                    this.ReceiverUdpClient.BeginReceive (ReceiveDataCallback, null);
+                }
+            }
+        }
+
+
+        private void SendDataCallback(IAsyncResult ar)
+        {
+            if (this.SenderUdpClient != null) {
+                this.SenderUdpClient.EndSend (ar);
+            }
+        }
+    }
+}
