@@ -50,7 +50,8 @@ public static class Commands
                 break;
             case "send":
                 args = rest.Split(' ', 3);
-                Find(args[0])?.SendMessage(args[1], args.Length > 2 ? args[2] : null);
+                bool flag;
+                Find(args[0])?.SendMessage(args[1], args.Length < 3 ? null : bool.TryParse(args[2], out flag) ? flag : (object)args[2]);
                 break;
             case "click":
                 Find(rest)?.GetComponent<Button>().onClick.Invoke();

@@ -38,6 +38,7 @@ namespace UnityEngine
                 behaviour.coroutines.RemoveAll(c => c.done);
             }
             foreach (Video.VideoPlayer player in Object.FindObjectsOfType<Video.VideoPlayer>().Where(p => p.enabled)) player.Tick();
+            Object.DestroyDue();
             Input.EndFrame();
         }
 

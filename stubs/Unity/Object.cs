@@ -37,9 +37,26 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() { destroyed = true; }
 
+        private static readonly List<KeyValuePair<Object, float>> dueDestroys = new List<KeyValuePair<Object, float>>();
+
         public static void Destroy(Object obj)
         {
             if (obj) obj.DestroyNow();
+        }
+
+        // Destroys the object once t seconds have passed on the real clock, at the end of that frame.
+        public static void Destroy(Object obj, float t)
+        {
+            dueDestroys.Add(new KeyValuePair<Object, float>(obj, Time.realtimeSinceStartup + t));
+        }
+
+        internal static void DestroyDue()
+        {
+            foreach (var due in dueDestroys.Where(d => d.Value <= Time.realtimeSinceStartup).ToList())
+            {
+                dueDestroys.Remove(due);
+                Destroy(due.Key);
+            }
         }
 
         public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }

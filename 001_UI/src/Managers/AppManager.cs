@@ -42,6 +42,12 @@ namespace Managers
         void Start()
         {
             WebViewConfigurationController.Init();
+            // The opened project's recorded sounds join the sound panel's keys.
+            UI.AdornerManager adornerManager = FindObjectOfType<UI.AdornerManager>();
+            if (adornerManager)
+            {
+                adornerManager.AudioAdornerKeyboard.AddUserSoundsToKeyPanel(CurrentProjectID);
+            }
         }
 
         void Update()
