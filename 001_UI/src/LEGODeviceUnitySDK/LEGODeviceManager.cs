@@ -497,6 +497,7 @@ namespace LEGODeviceUnitySDK
             private static Dictionary<string, GameObject> gameObjects = new Dictionary<string, GameObject>();
 
             private delegate void UnityMessageDelegate(IntPtr objectName, IntPtr commandName, IntPtr commandData);
+            private static UnityMessageDelegate messageCallback;
 
             #region LibraryImports
             [DllImport("LEGODevice-OSX", CallingConvention = CallingConvention.Cdecl)]
@@ -507,7 +508,7 @@ namespace LEGODeviceUnitySDK
             {
                 // Each native message names a GameObject, a method on it and one string argument,
                 // which are dispatched through SendMessage.
-                LEGODeviceSDK_setOSXUnityMessageCallback(delegate(IntPtr objectName, IntPtr commandName, IntPtr commandData)
+                LEGODeviceSDK_setOSXUnityMessageCallback(messageCallback = delegate(IntPtr objectName, IntPtr commandName, IntPtr commandData)
                 {
                     string objectString = Marshal.PtrToStringAuto(objectName);
                     string commandString = Marshal.PtrToStringAuto(commandName);

@@ -1,0 +1,7 @@
+namespace LEGODeviceUnitySDK
+{
+    public interface ILEGOCurrentSensorDelegate : ILEGOServiceDelegate
+    {
+        void DidUpdateMilliAmp(LEGOCurrentSensor currentSensor, float oldMilliAmp, float newMilliAmp);
+    }
+}

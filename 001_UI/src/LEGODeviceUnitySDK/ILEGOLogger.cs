@@ -1,0 +1,7 @@
+namespace LEGODeviceUnitySDK
+{
+    public interface ILEGOLogger
+    {
+        void SetLogLevel(LEGOLogLevel level);
+    }
+}

@@ -1,0 +1,7 @@
+namespace LEGODeviceUnitySDK
+{
+    public interface ILEGOSDKState
+    {
+        void OnSDKDisappeared();
+    }
+}

@@ -1,0 +1,13 @@
+namespace LEGODeviceUnitySDK
+{
+    public enum IOType
+    {
+        LEIOTypeGeneric,
+        LEIOTypeMotor,
+        LEIOTypeCurrentSensor,
+        LEIOTypeVoltageSensor,
+        LEIOTypeRGBLight,
+        LEIOTypeMotionSensor,
+        LEIOTypeTiltSensor,
+    }
+}

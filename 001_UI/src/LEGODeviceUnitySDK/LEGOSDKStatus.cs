@@ -1,0 +1,8 @@
+namespace LEGODeviceUnitySDK
+{
+    public enum LEGOSDKStatus
+    {
+        NotInitialized,
+        Ok,
+    }
+}
