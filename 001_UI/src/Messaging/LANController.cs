@@ -12,9 +12,9 @@ namespace Messaging
     {
 
         // ----------- public FIELDS
-        public const string UdpLanBroadcastMessageKey = "\"message\"";
-        public const string UdpLanBroadcastTimeStampKey = "\"timestamp\"";
-        public const string UdpLanBroadcastGuidKey = "\"guid\"";
+        public const string UdpLanBroadcastMessageKey = "message";
+        public const string UdpLanBroadcastTimeStampKey = "timestamp";
+        public const string UdpLanBroadcastGuidKey = "guid";
         public const int UdpLanBroadcastStopMessageTimeThresholdSeconds = 1;
 
 
@@ -179,7 +179,7 @@ namespace Messaging
             JSONNode unmarshalledMessage = JSONSerializer.ParseJSON (data);
             if (unmarshalledMessage != null) {
                 Dictionary<string, JSONNode> json = unmarshalledMessage.GetDictionary ();
-                if (json.ContainsKey ("guid") && json.ContainsKey("timestamp") && json.ContainsKey("message")) {
+                if (json != null && json.ContainsKey ("guid") && json.ContainsKey("timestamp") && json.ContainsKey("message")) {
                     return json;
                 } else {
                     Debug.LogWarning ("Throws away received UDP package while it is malformed - missing expected keys");

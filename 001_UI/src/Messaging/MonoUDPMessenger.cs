@@ -32,17 +32,19 @@ namespace Messaging
 
         public void Close()
         {
+            UdpClient receiverUdpClient = this.ReceiverUdpClient;
+            this.ReceiverUdpClient = null;      // the receive callback that closing completes must not call EndReceive
             if (this.SenderUdpClient != null) {
                 this.SenderUdpClient.Close ();
             }
-            if (this.ReceiverUdpClient != null) {
-                this.ReceiverUdpClient.Close ();
+            if (receiverUdpClient != null) {
+                receiverUdpClient.Close ();
             }
         }
 
         public void SendData(byte[] data)
         {
-            IPEndPoint remoteEndPoint = new IPEndPoint (IPAddress.Broadcast, this.receivePort);
+            IPEndPoint remoteEndPoint = new IPEndPoint (IPAddress.Parse (Environment.GetEnvironmentVariable ("LAN_BROADCAST_ADDRESS") ?? IPAddress.Broadcast.ToString ()), this.receivePort);
             this.SenderUdpClient.BeginSend (data, data.Length, remoteEndPoint, SendDataCallback, null);
         }
 

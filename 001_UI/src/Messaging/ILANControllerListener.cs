@@ -1,0 +1,7 @@
+namespace Messaging
+{
+    public interface ILANControllerListener
+    {
+        void DidReceiveLANMessage(string message);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Messaging
+{
+    public interface IUDPMessengerDelegate
+    {
+        void DidReceiveData(byte[] data);
+    }
+}
