@@ -24,6 +24,8 @@ namespace Content
         }
 
         public delegate void OSXWebViewCallback(string message);
+        // Held here so the delegate handed to native code is never collected.
+        private static OSXWebViewCallback managerCallback = PassCallbackToMessageReceiver;
         // Wraps the plug-in and forwards the call.
         [System.Runtime.InteropServices.DllImport("OSXWebView")]
         private static extern void OSXWebViewInit (string name, int top, int left, int bottom, int right);
@@ -108,7 +110,7 @@ namespace Content
                 insets.Height
             );
 
-            SetManagerCallback(PassCallbackToMessageReceiver);
+            SetManagerCallback(managerCallback);
         }
 
         public bool Loaded() {

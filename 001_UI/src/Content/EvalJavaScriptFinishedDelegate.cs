@@ -1,0 +1,4 @@
+namespace Content
+{
+    public delegate void EvalJavaScriptFinishedDelegate(IWebView webView, string result);
+}

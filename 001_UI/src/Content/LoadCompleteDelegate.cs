@@ -1,0 +1,4 @@
+namespace Content
+{
+    public delegate void LoadCompleteDelegate(IWebView webView, bool success, string errorMessage);
+}

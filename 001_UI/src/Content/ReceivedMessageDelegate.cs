@@ -1,0 +1,4 @@
+namespace Content
+{
+    public delegate void ReceivedMessageDelegate(IWebView webView, WebViewMessage message);
+}

@@ -1,0 +1,4 @@
+namespace Content
+{
+    public delegate bool WebViewShouldCloseDelegate(IWebView webView);
+}
