@@ -45,6 +45,7 @@ namespace UI {
       return true;
     }
     static CaptureToolPluginCallbackReceiver Receiver;
+    static CaptureControllerOSXCallback Callback = PassCallbackToMessageReceiver;
 
     /// <summary>
     /// The native side can only call a static method marked for reverse P/Invoke. Messages are only
@@ -64,7 +65,7 @@ namespace UI {
       // The receiver has to be looked up before the callback is registered and the session starts,
       // or the first messages are dropped. It is looked up again on every session start.
       Receiver = Object.FindObjectOfType<CaptureToolPluginCallbackReceiver>();
-      SetManagerCallback(PassCallbackToMessageReceiver);
+      SetManagerCallback(Callback);
       ManagerStartSession();
       return true;
     }
