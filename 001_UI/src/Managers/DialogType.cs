@@ -1,0 +1,9 @@
+namespace Managers
+{
+    public enum DialogType
+    {
+        Connection,
+        AudioRecording,
+        CapturePreview
+    }
+}

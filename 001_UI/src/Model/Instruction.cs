@@ -1,0 +1,12 @@
+namespace Model
+{
+    public class Instruction
+    {
+        public InstructionTypeDefinition InstructionTypeDefinition;
+
+        public Instruction(InstructionTypeDefinition instructionTypeDefinition)
+        {
+            InstructionTypeDefinition = instructionTypeDefinition;
+        }
+    }
+}

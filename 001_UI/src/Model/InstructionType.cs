@@ -1,0 +1,11 @@
+namespace Model
+{
+    public enum InstructionType
+    {
+        Light,
+        PlaySound,
+        DisplayBackground,
+        Motor,
+        Wait
+    }
+}

@@ -1,0 +1,11 @@
+namespace UI
+{
+    public enum AdornerType
+    {
+        NumericalKeyboard,
+        Picture,
+        AudioPreview,
+        Color,
+        Format
+    }
+}
