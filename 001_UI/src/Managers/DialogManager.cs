@@ -43,6 +43,7 @@ namespace Managers
             }
             CurrentDialog = Instantiate(prefab, container.transform);
             currentDialogType = dialogType;
+            Debug.Log("DialogManager :: Showing the " + dialogType + " dialog");
             NotificationCenter.Instance.PostDialogChangedState(true, dialogType);
         }
 

@@ -18,6 +18,7 @@ namespace UI.Lobby
             ProjectFile projectFile = PersisterUtilities.LoadProjectFile(path);
             projectFile.Name = name;
             PersisterUtilities.SaveProjectFile(path, projectFile);
+            Debug.Log("LobbyProject :: Saved the name " + name);
         }
     }
 }
