@@ -132,6 +132,7 @@ public class LanTests : IDisposable
         SendFromOtherDevice(Package("well-formed"));
         Assert.True(WaitFor(() => listener.Has("well-formed")));
         Assert.Equal(new[] { "well-formed" }, listener.Messages);
+        lock (SceneFixture.Log) Assert.Contains("JSONSerializer: not JSON: " + listener.Tag + "not json", SceneFixture.Log);
     }
 
     [Fact]

@@ -20,7 +20,7 @@ public static class SceneFixture
         if (built) return;
         built = true;
         Environment.SetEnvironmentVariable("LAN_BROADCAST_ADDRESS", "127.0.0.1");
-        Application.logMessageReceived += (message, stackTrace, type) => Log.Add(message);
+        Application.logMessageReceived += (message, stackTrace, type) => { lock (Log) Log.Add(message); };
         global::Scene.Build();
     }
 

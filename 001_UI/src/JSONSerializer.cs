@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 
 public static class JSONSerializer
 {
@@ -11,7 +12,7 @@ public static class JSONSerializer
     };
 
     /// <summary>
-    /// Returns null when the text is not JSON.
+    /// Returns null, with a warning, when the text is not JSON.
     /// </summary>
     public static JSONNode ParseJSON(string json)
     {
@@ -26,6 +27,7 @@ public static class JSONSerializer
         }
         catch (JsonException)
         {
+            Debug.LogWarning("JSONSerializer: not JSON: " + json);
             return null;
         }
     }
