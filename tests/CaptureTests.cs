@@ -83,11 +83,17 @@ public class CaptureTests : IDisposable
     }
 
     [Fact]
-    public void CameraMessagesReachThePaneByMethodName()
+    public void CameraCallsReachThePlugInAndItsMessagesThePane()
     {
         unsetenv("OPENFILE_STANDIN_PATH");
         SceneFixture.Run("page app://ShowMediaPicker?Type=Image&ElementID=capture-camera");
-        SceneFixture.Run("click CaptureToolButton");
+        string plugIn = SceneFixture.Native(() =>
+        {
+            SceneFixture.Run("click CaptureToolButton");
+            SceneFixture.Run("send CaptureToolPane CaptureImage");
+        });
+        Assert.Contains("OSXRecorderController: ManagerStartSession", plugIn);
+        Assert.Contains("OSXRecorderController: ManagerCaptureImage " + project, plugIn);
         string captured = project + "SDTImage-capture-tests-camera.png";
 
         SceneFixture.Run("camera OnImageCaptured " + captured);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using Content;
 using LEGODeviceUnitySDK;
 using Managers;
@@ -12,11 +11,6 @@ using Xunit;
 
 public class ContentTests
 {
-    [DllImport("libc")] static extern int dup(int fd);
-    [DllImport("libc")] static extern int dup2(int fd, int fd2);
-    [DllImport("libc")] static extern int open(string path, int flags, int mode);
-    [DllImport("libc")] static extern int close(int fd);
-
     readonly WebViewManager manager;
 
     public ContentTests()
@@ -29,25 +23,7 @@ public class ContentTests
     // What the native stand-ins print while the commands run.
     static string Native(params string[] commands)
     {
-        string path = Path.GetTempFileName();
-        Console.Out.Flush();
-        int saved = dup(1);
-        int file = open(path, 1 | 0x200, 0);
-        dup2(file, 1);
-        close(file);
-        try
-        {
-            foreach (string command in commands) SceneFixture.Run(command);
-        }
-        finally
-        {
-            Console.Out.Flush();
-            dup2(saved, 1);
-            close(saved);
-        }
-        string output = File.ReadAllText(path);
-        File.Delete(path);
-        return output;
+        return SceneFixture.Native(() => { foreach (string command in commands) SceneFixture.Run(command); });
     }
 
     static void Page(string message) => SceneFixture.Run("page app://" + message);

@@ -71,6 +71,12 @@ public class LegoTests : IDisposable, ILEGODeviceManagerDelegate, ILEGORGBLightD
     }
 
     [Fact]
+    public void LogLevelReachesTheNativeSideAsItsNumber()
+    {
+        Assert.Contains("LEGODevice-OSX: LEGOLogger_setLogLevel 3", SceneFixture.Native(() => new LEGOLogger().SetLogLevel(LEGOLogLevel.Warning)));
+    }
+
+    [Fact]
     public void HubsAppearAndDisappear()
     {
         string id = "lt-appear";

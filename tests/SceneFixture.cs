@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +30,36 @@ public static class SceneFixture
     {
         Scene();
         Commands.Run(command);
+    }
+
+    [DllImport("libc")] static extern int dup(int fd);
+    [DllImport("libc")] static extern int dup2(int fd, int fd2);
+    [DllImport("libc")] static extern int open(string path, int flags, int mode);
+    [DllImport("libc")] static extern int close(int fd);
+
+    /// <summary>What the native stand-ins print (to stdout) while the action runs.</summary>
+    public static string Native(Action action)
+    {
+        Scene();
+        string path = Path.GetTempFileName();
+        Console.Out.Flush();
+        int saved = dup(1);
+        int file = open(path, 1 | 0x200, 0);
+        dup2(file, 1);
+        close(file);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.Out.Flush();
+            dup2(saved, 1);
+            close(saved);
+        }
+        string output = File.ReadAllText(path);
+        File.Delete(path);
+        return output;
     }
 
     public static void Frames(int count)
