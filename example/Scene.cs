@@ -18,4 +18,12 @@ public static partial class Scene
         BuildLobby();
         EngineLoop.RunFrame();
     }
+
+    // A new GameObject under the parent, as the scene nests its objects.
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
 }

@@ -11,13 +11,6 @@ public static partial class Scene
     // the selection highlight and one block parameter view per kind of parameter.
     static void BuildAdorners()
     {
-        GameObject Child(GameObject parent, string name)
-        {
-            GameObject child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
-        }
-
         T Panel<T>(string name) where T : Component
         {
             GameObject panel = new GameObject(name);

@@ -18,9 +18,7 @@ public static partial class Scene
         var dialog = new GameObject("CaptureToolPreviewDialog");
         dialog.AddComponent<RawImage>().enabled = false;
         pane.PreviewDialog = dialog.AddComponent<CaptureToolPreviewDialog>();
-        var playButton = new GameObject("CapturePreviewPlayButton");
-        playButton.transform.SetParent(dialog.transform, false);
-        pane.PreviewDialog.PlayButtonImage = playButton.AddComponent<Image>();
+        pane.PreviewDialog.PlayButtonImage = Child(dialog, "CapturePreviewPlayButton").AddComponent<Image>();
         dialog.SetActive(false);
         paneObject.SetActive(false);
 

@@ -17,8 +17,7 @@ public static partial class Scene
 
         foreach (TopBar.TopBarGroups group in System.Enum.GetValues(typeof(TopBar.TopBarGroups)))
         {
-            GameObject groupObject = new GameObject(group.ToString());
-            groupObject.transform.SetParent(topBarObject.transform, false);
+            GameObject groupObject = Child(topBarObject, group.ToString());
             groupObject.AddComponent<Button>();
             groupObject.AddComponent<TopBarGroup>().Group = group;
         }

@@ -17,28 +17,19 @@ public static partial class Scene
         project.ProjectID = AppManager.Instance.CurrentProjectID;
         project.Name = PersisterUtilities.LoadProjectFile(PersisterUtilities.GetProjectFilePath(project.ProjectID)).Name;
 
-        GameObject editPanelObject = new GameObject("LobbyProjectEditPanel");
-        editPanelObject.transform.SetParent(projectObject.transform, false);
+        GameObject editPanelObject = Child(projectObject, "LobbyProjectEditPanel");
         project.EditPanel = editPanelObject.AddComponent<LobbyProjectEditPanel>();
         editPanelObject.SetActive(false);
 
-        GameObject titleObject = new GameObject("LobbyProjectTitle");
-        titleObject.transform.SetParent(projectObject.transform, false);
+        GameObject titleObject = Child(projectObject, "LobbyProjectTitle");
         LobbyProjectTitle title = titleObject.AddComponent<LobbyProjectTitle>();
         title.LobbyProject = project;
-        title.Title = AddLobbyChild<Text>(titleObject, "LobbyProjectTitleText");
-        title.InputFieldBackground = AddLobbyChild<Image>(titleObject, "LobbyProjectTitleInputBackground");
-        title.TitleInput = AddLobbyChild<InputField>(title.InputFieldBackground.gameObject, "LobbyProjectTitleInput");
+        title.Title = Child(titleObject, "LobbyProjectTitleText").AddComponent<Text>();
+        title.InputFieldBackground = Child(titleObject, "LobbyProjectTitleInputBackground").AddComponent<Image>();
+        title.TitleInput = Child(title.InputFieldBackground.gameObject, "LobbyProjectTitleInput").AddComponent<InputField>();
         title.Title.text = project.Name;
         title.TitleInput.text = project.Name;
         title.TitleInput.onEndEdit.AddListener(title.EndEdit);
         title.TitleInput.onValueChanged.AddListener(title.OnChangeValue);
-    }
-
-    static T AddLobbyChild<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child.AddComponent<T>();
     }
 }

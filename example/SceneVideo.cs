@@ -11,16 +11,16 @@ public static partial class Scene
         var controllerObject = new GameObject("VideoPlayerController");
         var controller = controllerObject.AddComponent<VideoPlayerController>();
 
-        var native = NewVideoChild("VideoPlayerUnityNative", controllerObject);
+        var native = Child(controllerObject, "VideoPlayerUnityNative");
         var nativePlayer = native.AddComponent<VideoPlayerUnityNative>();
         nativePlayer.RawImage = native.AddComponent<RawImage>();
         nativePlayer.RawImage.enabled = false;
 
-        var slider = NewVideoChild("VideoSlider", controllerObject).AddComponent<Slider>();
+        var slider = Child(controllerObject, "VideoSlider").AddComponent<Slider>();
         slider.gameObject.AddComponent<VideoSliderDragHandler>().Controller = controller;
-        var playStop = NewVideoChild("VideoPlayStopButton", controllerObject).AddComponent<Button>();
+        var playStop = Child(controllerObject, "VideoPlayStopButton").AddComponent<Button>();
         playStop.gameObject.AddComponent<Image>();
-        var close = NewVideoChild("VideoCloseButton", controllerObject).AddComponent<Button>();
+        var close = Child(controllerObject, "VideoCloseButton").AddComponent<Button>();
         close.gameObject.AddComponent<Image>();
         close.onClick.AddListener(controller.CloseStopPlayback);
         foreach (var control in new Selectable[] { slider, playStop, close })
@@ -33,13 +33,6 @@ public static partial class Scene
         typeof(VideoPlayerController).GetField("_playerSlider", flags).SetValue(controller, slider);
         typeof(VideoPlayerController).GetField("_playStopButton", flags).SetValue(controller, playStop);
         typeof(VideoPlayerController).GetField("_closeButton", flags).SetValue(controller, close);
-    }
-
-    static GameObject NewVideoChild(string name, GameObject parent)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
     }
 }
 

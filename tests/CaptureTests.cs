@@ -17,29 +17,23 @@ public class CaptureTests : IDisposable
     [DllImport("libc")]
     static extern int unsetenv(string name);
 
-    readonly List<string> log = new List<string>();
+    readonly List<string> log = SceneFixture.Log;
     readonly string project;
 
     public CaptureTests()
     {
         SceneFixture.Scene();
         project = AppManager.Instance.CurrentProjectSavePath;
-        Application.logMessageReceived += OnLog;
+        log.Clear();
     }
 
     public void Dispose()
     {
-        Application.logMessageReceived -= OnLog;
         unsetenv("OPENFILE_STANDIN_PATH");
         if (CaptureToolPane.Instance.gameObject.activeSelf)
         {
             CaptureToolPane.Instance.Close();
         }
-    }
-
-    void OnLog(string message, string stackTrace, LogType type)
-    {
-        log.Add(message);
     }
 
     [Fact]
