@@ -105,9 +105,11 @@ public class ContentTests
         TopBar.Instance.OnTopBarSelectionChange += listener;
         try
         {
-            Page("NavigateToLobby");
+            Assert.Contains("OSXWebViewDismiss OSX", Native("page app://NavigateToLobby"));
             Assert.Equal(TopBar.TopBarGroups.GoToLobby, raised);
-            SceneFixture.Run("click ContentModels");
+            Assert.Equal(ApplicationMode.Lobby, AppManager.Instance.ApplicationMode);
+            Assert.Contains("OSXWebViewShow OSX", Native("click ContentModels"));
+            Assert.Equal(ApplicationMode.Programming, AppManager.Instance.ApplicationMode);
             Page("UpdateReturnURL?URL=%23%2Fmodels%2Fct-page");
             string output = Native("click ContentLibrary", "click ContentModels", "page app://CurrentLocationRequest");
             Assert.Equal(TopBar.TopBarGroups.ContentModels, raised);

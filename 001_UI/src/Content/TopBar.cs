@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
+using Managers;
 using UnityEngine;
 using UnityEngine.UI;
+using Utils;
 
 namespace Content
 {
     /// <summary>
     /// The bar of groups above the web view. Selecting a content group sends the web content to
     /// the place it last reported for that group (its return URL), else to the group's configured URL.
+    /// Going to the lobby hides the web view over the lobby's project tiles; a content group shows it again.
     /// </summary>
     public class TopBar : MonoBehaviour
     {
@@ -51,8 +54,18 @@ namespace Content
         public void SelectGroup(TopBarGroups group)
         {
             SelectedGroup = group;
-            if (group != TopBarGroups.GoToLobby)
+            if (group == TopBarGroups.GoToLobby)
             {
+                AppManager.Instance.ApplicationMode = ApplicationMode.Lobby;
+                WebViewManager.Hide();
+            }
+            else
+            {
+                if (AppManager.Instance.ApplicationMode == ApplicationMode.Lobby)
+                {
+                    AppManager.Instance.ApplicationMode = ApplicationMode.Programming;
+                    WebViewManager.Show();
+                }
                 string url;
                 if (!returnURLs.TryGetValue(group, out url))
                 {
