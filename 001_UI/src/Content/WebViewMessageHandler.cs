@@ -42,6 +42,9 @@ namespace Content
 				long timestamp = 0;
 				if (long.TryParse (message.Args ["timestamp"], out timestamp)) {
 					if (lastTimestamp >= timestamp && message.Type == lastMessageType) {
+						if (ActivelyRequestMessages) {
+							webViewManager.EvaluatingJavaScript("requestNextUniWebViewMessage()");
+						}
 						return; // skip dupe message
 					}
 					this.lastMessageType = message.Type;
