@@ -62,6 +62,25 @@ public class LegoTests : IDisposable, ILEGODeviceManagerDelegate, ILEGORGBLightD
 
     const string Appear = "LEDeviceManagerDeviceDidAppear", M = "LEDeviceManager";
 
+    public class Target : MonoBehaviour
+    {
+        public string Heard;
+        public void Hear(string data) => Heard = data;
+    }
+
+    [Fact]
+    public void NativeMessagesReachATargetMadeAgain()
+    {
+        Target first = new GameObject("lt-target").AddComponent<Target>();
+        SceneFixture.Run("device lt-target Hear one");
+        UnityEngine.Object.Destroy(first.gameObject);
+        Target second = new GameObject("lt-target").AddComponent<Target>();
+        SceneFixture.Run("device lt-target Hear two");
+        UnityEngine.Object.Destroy(second.gameObject);
+        Assert.Equal("one", first.Heard);
+        Assert.Equal("two", second.Heard);
+    }
+
     [Fact]
     public void ScanAndStopScanning()
     {

@@ -492,7 +492,7 @@ namespace LEGODeviceUnitySDK
         {
             /// <summary>
             /// Only successful finds are cached, so a missing object is searched for again on the
-            /// next message. A cached GameObject that is later destroyed stays in the cache.
+            /// next message. A cached GameObject that is later destroyed is looked up again.
             /// </summary>
             private static Dictionary<string, GameObject> gameObjects = new Dictionary<string, GameObject>();
 
@@ -514,13 +514,13 @@ namespace LEGODeviceUnitySDK
                     string commandString = Marshal.PtrToStringAuto(commandName);
                     string dataString = Marshal.PtrToStringAuto(commandData);
 
-                    if (!gameObjects.TryGetValue(objectString, out GameObject gameObject))
+                    if (!gameObjects.TryGetValue(objectString, out GameObject gameObject) || gameObject == null)
                     {
                         gameObject = GameObject.Find(objectString);
 
                         if (gameObject != null)
                         {
-                            gameObjects.Add(objectString, gameObject);
+                            gameObjects[objectString] = gameObject;
                         }
                     }
 
