@@ -123,6 +123,20 @@ public class LanTests : IDisposable
     }
 
     [Fact]
+    public void PacketsArrivingWhileTickingAreAllPassedOn()
+    {
+        PassStandStill();
+        Thread socket = new Thread(() =>
+        {
+            for (int i = 0; i < 1000; i++) LANController.Instance.DidReceiveData(Encoding.UTF8.GetBytes(Package("burst")));
+        });
+        socket.Start();
+        while (socket.IsAlive) LANController.Instance.Tick();
+        LANController.Instance.Tick();
+        Assert.Equal(1000, listener.Messages.Count);
+    }
+
+    [Fact]
     public void MalformedPacketsAreDropped()
     {
         PassStandStill();

@@ -110,23 +110,26 @@ namespace Messaging
         // ----------- FRAME BASED
 
 
-        // Tick, executes once per frame
+        // Tick, executes once per frame; packets are added on the messenger's receive thread, so the
+        // packages are only touched under their lock
         public void Tick()
         {
-            if (this.receivedPackages.Count > 0) {
+            lock (this.receivedPackages) {
+                if (this.receivedPackages.Count > 0) {
 
-                List<string> keysToBeRemoved = new List<string> ();
-                foreach (var receivedPackage in receivedPackages) {
+                    List<string> keysToBeRemoved = new List<string> ();
+                    foreach (var receivedPackage in receivedPackages) {
 
-                    if (receivedPackage.Value != "") {
-                        this.NotifyDelegateOnMessage (receivedPackage.Value);
-                        keysToBeRemoved.Add (receivedPackage.Key);
-                        continue;
+                        if (receivedPackage.Value != "") {
+                            this.NotifyDelegateOnMessage (receivedPackage.Value);
+                            keysToBeRemoved.Add (receivedPackage.Key);
+                            continue;
+                        }
                     }
-                }
 
-                foreach (var keyToBeRemoved in keysToBeRemoved) {
-                    this.receivedPackages.Remove (keyToBeRemoved);
+                    foreach (var keyToBeRemoved in keysToBeRemoved) {
+                        this.receivedPackages.Remove (keyToBeRemoved);
+                    }
                 }
             }
         }
@@ -140,10 +143,12 @@ namespace Messaging
 
             Dictionary<string, JSONNode> message = this.UnmarshallUDPDataPackage (receivedString);
             if (message != null) {
-                if (this.receivedPackages.ContainsKey (message ["guid"].GetString ())) {
-                    this.receivedPackages.Remove (message ["guid"].GetString ());
-                } else {
-                    this.receivedPackages.Add (message ["guid"].GetString (), message ["message"].GetString ());
+                lock (this.receivedPackages) {
+                    if (this.receivedPackages.ContainsKey (message ["guid"].GetString ())) {
+                        this.receivedPackages.Remove (message ["guid"].GetString ());
+                    } else {
+                        this.receivedPackages.Add (message ["guid"].GetString (), message ["message"].GetString ());
+                    }
                 }
             }
         }
@@ -162,7 +167,9 @@ namespace Messaging
         {
             if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork && this.initialized) {
                 Guid guid = Guid.NewGuid ();
-                this.receivedPackages.Add (guid.ToString(), "");
+                lock (this.receivedPackages) {
+                    this.receivedPackages.Add (guid.ToString(), "");
+                }
                 JSONNode marshalledMessage = MarshallUDPDataPackageMessage (message, guid);
                 byte[] dataToSend = Encoding.UTF8.GetBytes ( JSONSerializer.JSONNodeToString (marshalledMessage, false) );
                 this.UDPMessenger.SendData (dataToSend);
