@@ -18,11 +18,12 @@ namespace Messaging
         {
             this.receivePort = receivePort;
             this.messengerDelegate = messengerDelegate;
-            this.ReceiverUdpClient = new UdpClient (receivePort);
+            this.ReceiverUdpClient = new UdpClient ();
             this.SenderUdpClient = new UdpClient ();
             this.ReceiveEndPoint = new IPEndPoint (IPAddress.Broadcast, receivePort);
 
             this.ReceiverUdpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            this.ReceiverUdpClient.Client.Bind (new IPEndPoint (IPAddress.Any, receivePort));     // after ReuseAddress, or it has no effect
             this.ReceiverUdpClient.EnableBroadcast = true;
             this.SenderUdpClient.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             this.SenderUdpClient.EnableBroadcast = true;
@@ -69,16 +70,21 @@ namespace Messaging
         //Gets called during Receive.
         private void ReceiveDataCallback(IAsyncResult ar)
         {
-            if (this.ReceiverUdpClient != null) {
-                byte[] data = this.ReceiverUdpClient.EndReceive(ar, ref this.ReceiveEndPoint);
+            UdpClient receiverUdpClient = this.ReceiverUdpClient;
+            if (receiverUdpClient != null) {
+                try {
+                    byte[] data = receiverUdpClient.EndReceive(ar, ref this.ReceiveEndPoint);
 
-                if (this.messengerDelegate != null) {
-                    this.messengerDelegate.DidReceiveData (data);
-                }
+                    if (this.messengerDelegate != null) {
+                        this.messengerDelegate.DidReceiveData (data);
+                    }
 
-                // Keep listening
-                if (this.ReceiverUdpClient != null) {
-                    this.ReceiverUdpClient.BeginReceive (ReceiveDataCallback, null);
+                    // Keep listening
+                    if (this.ReceiverUdpClient != null) {
+                        receiverUdpClient.BeginReceive (ReceiveDataCallback, null);
+                    }
+                } catch (ObjectDisposedException) {
+                    // Close ran on another thread while this receive completed: listening ends
                 }
             }
         }
