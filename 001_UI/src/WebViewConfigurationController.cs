@@ -90,9 +90,11 @@ public class WebViewConfigurationController
 		// assets, and every other case reads it directly as UTF-8.
 		if (PlatformDefines.IsChromeApp() && !PlatformDefines.IsEditor())
         {
-            WWW webViewConfigurationWWW = new WWW (configPath);
-            yield return webViewConfigurationWWW;
-		    jsonString = webViewConfigurationWWW.text;      
+            using (WWW webViewConfigurationWWW = new WWW (configPath))
+            {
+                yield return webViewConfigurationWWW;
+                jsonString = webViewConfigurationWWW.text;
+            }
 		}
 		else
         {
@@ -113,9 +115,15 @@ public class WebViewConfigurationController
 
     private static void ParseWebConfigurationJSON(string jsonString)
     {
-        // A missing key leaves its field at the empty default. Note that the JSON key
-        // "MediaPreviewUrl" differs in case from the field name.
+        // A missing key leaves its field at the empty default, and so does every key of text that
+        // is not a JSON object. Note that the JSON key "MediaPreviewUrl" differs in case from the
+        // field name.
         var dictionary = Json.Deserialize(jsonString) as Dictionary<string, object>;
+        if (dictionary == null)
+        {
+            Debug.LogError("The web view configuration is not a JSON object");
+            dictionary = new Dictionary<string, object>();
+        }
 
         // Assigning the new object here lets CreateAbsoluteIndexHTMLURL see the new FolderName. It
         // also discards any earlier project folder override.
