@@ -131,9 +131,14 @@ public class VideoTests : IDisposable
     [Fact]
     public void SecondRequestWithinTwoSecondsIsDropped()
     {
+        SceneFixture.Run("click ContentLibrary");
         string first = VideoFile("video-tests-first.mp4", 40);
         PlayFromPage(first);
-        controller.CloseStopPlayback();
+        int dropped = 0;
+        controller.PlayVideo(VideoFile("video-tests-dropped.mp4", 40), default(Content.WebViewInsets), () => dropped++);
+        // the accepted request's callback shows the web view again
+        Assert.Contains("OSXWebViewShow OSX", SceneFixture.Native(controller.CloseStopPlayback));
+        Assert.Equal(0, dropped);
 
         SceneFixture.Run("page app://PlayVideo?Path=" + VideoFile("video-tests-second.mp4", 40));
         SceneFixture.Frames(2);

@@ -75,14 +75,13 @@ public class VideoPlayerController : MonoBehaviour, IPointerClickHandler
 	public void PlayVideo(string path, Content.WebViewInsets insets, Action afterCompletionOrError = null)
 	{
 		Debug.Log("PlayVideo:" + path);
-		AfterCompletionOrError = afterCompletionOrError;
 
 		/* This check is in place as the user is able to play video extremely quickly, to the point where the error
 			event does not have time to fire.*/
 		var elapsed = Time.realtimeSinceStartup - lastPlayTime;
 		// A request within 2 seconds of the last accepted start is dropped, as is one made while
-		// any player still reports playing. A dropped request does not invoke its callback, but it
-		// has already replaced AfterCompletionOrError.
+		// any player still reports playing. A dropped request does not invoke its callback, nor
+		// replace the accepted one's.
 		if (elapsed < UnityVideoPlayerTimeout ||
 			IsPlayingVideo())
 		{
@@ -90,6 +89,7 @@ public class VideoPlayerController : MonoBehaviour, IPointerClickHandler
 			return;
 		}
 		lastPlayTime = Time.realtimeSinceStartup;
+		AfterCompletionOrError = afterCompletionOrError;
 
 		// The queue is rebuilt on every accepted request. If no player supports the extension,
 		// nothing plays and no callback runs.
@@ -295,6 +295,7 @@ public class VideoPlayerController : MonoBehaviour, IPointerClickHandler
 
 	void OnDestroy()
 	{
+		NotificationCenter.Instance.DialogChangedState -= OnDialogChangedState;
 		if (TopBar.Instance)
 		{
 			TopBar.Instance.OnTopBarSelectionChange -= OnTopBarSelectionChange;
