@@ -164,7 +164,7 @@ namespace Content
             OSXWebViewEvaluatingJavaScript(this.webViewName, javaScript, requiresCallback);
         }
 
-        private bool loaded = true;
+        private bool loaded = false;
 
         private string localURL = "";
     }

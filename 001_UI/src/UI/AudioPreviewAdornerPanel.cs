@@ -51,7 +51,9 @@ namespace UI
 
         public void AddUserSoundsToKeyPanel(Guid projectID)
         {
-            // These handlers are added again on every call.
+            // The handlers of an earlier call are removed first, so each is added once.
+            MicrophoneController.Instance.RecordingEnded -= RefreshPanel;
+            MicrophoneController.Instance.RecordingEnded -= RemoveOverlay;
             MicrophoneController.Instance.RecordingEnded += RefreshPanel;
             MicrophoneController.Instance.RecordingEnded += RemoveOverlay;
 
@@ -206,6 +208,12 @@ namespace UI
                 }
             }
             DrawWaveform.DrawToTexture(clipSamples, newTex, 0, length, length, Color.white, Consts.BlueColor, true);
+            // The earlier waveform's sprite and texture were made here too, and are released.
+            if (userPreview.DisplayBackgroundImage.sprite != null)
+            {
+                Destroy(userPreview.DisplayBackgroundImage.sprite.texture);
+                Destroy(userPreview.DisplayBackgroundImage.sprite);
+            }
             userPreview.DisplayBackgroundImage.sprite = Sprite.Create(newTex, new Rect(0, 0, newTex.width, newTex.height), Vector2.zero);
             // Both images share one sprite, so the mirror always shows the same waveform.
             userPreview.Mirror.sprite = userPreview.DisplayBackgroundImage.sprite;
@@ -315,9 +323,9 @@ namespace UI
             ExtDebug.Log("playing clip " + OrgName + " in audioManager");
 
             DisplayBackgroundPictureView.PlayingSource = AppManager.Instance.AudioManager.PlaySound(OrgName);
-            ExtDebug.Log("Clip is named: " + DisplayBackgroundPictureView.PlayingSource.clip.name);
             if (DisplayBackgroundPictureView.PlayingSource != null)
             {
+                ExtDebug.Log("Clip is named: " + DisplayBackgroundPictureView.PlayingSource.clip.name);
                 StartCoroutine(MonitorPlaybackOfSource(DisplayBackgroundPictureView.PlayingSource, displayBackgroundPictureView));
             }
         }
