@@ -67,6 +67,25 @@ public class ContentTests
     }
 
     [Fact]
+    public void MalformedFileEndsTheLoadWithEmptyFields()
+    {
+        string path = Application.streamingAssetsPath + "/webview_configuration.json";
+        string text = File.ReadAllText(path);
+        try
+        {
+            File.WriteAllText(path, "{\"FolderName\": ");
+            Reload();
+            Assert.True(ConfigurationManager.Instance.ConfigurationRequestComplete);
+            Assert.Equal("", Config.ContentLibraryURL);
+        }
+        finally
+        {
+            File.WriteAllText(path, text);
+            Reload();
+        }
+    }
+
+    [Fact]
     public void StoreAndReleaseBuildsUseTheirOnlineFolders()
     {
         try
@@ -195,7 +214,15 @@ public class ContentTests
         Assert.Contains("Received Message with unknown method NoSuchType", SceneFixture.Log);
         long timestamp = DateTime.UtcNow.Ticks;
         Page("UpdateWebViewSize?Size=Half&timestamp=" + timestamp);
-        Page("UpdateWebViewSize?Size=Full&timestamp=" + timestamp);
+        manager.MessageHandler.ActivelyRequestMessages = true;
+        try
+        {
+            Assert.Contains("requestNextUniWebViewMessage()", Native("page app://UpdateWebViewSize?Size=Full&timestamp=" + timestamp));
+        }
+        finally
+        {
+            manager.MessageHandler.ActivelyRequestMessages = false;
+        }
         Assert.Equal(WebViewManager.WebViewSize.Half, manager.CurrentWebViewSize);
         Page("UpdateWebViewSize?Size=Full");
     }
