@@ -24,8 +24,8 @@ namespace LEGODeviceUnitySDK
         internal void DidUpdateMilliAmp(JSONNode jsonData)
         {
             // Here MilliAmp is read at the top level of the node, not under ServiceData.
-            var jsonServiceDataDic = jsonData.GetDictionary();
-            Single newMilliAmp = jsonServiceDataDic.GetNode("MilliAmp").GetFloat();
+            var jsonDic = jsonData.GetDictionary();
+            Single newMilliAmp = jsonDic.GetNode("MilliAmp").GetFloat();
             // The old value is kept so listeners receive both the previous and the new reading.
             Single oldMilliAmp = MilliAmp;
             MilliAmp = newMilliAmp;

@@ -32,8 +32,7 @@ namespace LEGODeviceUnitySDK
             {
                 // Returns a copy, so callers can iterate while devices are added or removed. The
                 // order follows dictionary enumeration.
-                ILEGODevice[] devicesArray = new List<LEGODevice>(_legoDevicesDict.Values).ToArray();
-                return devicesArray;
+                return new List<LEGODevice>(_legoDevicesDict.Values).ToArray();
             }
         }
         
@@ -118,7 +117,7 @@ namespace LEGODeviceUnitySDK
         {
             // The ID must already be known: the Dictionary indexer throws KeyNotFoundException
             // otherwise. The JSONNode overload logs and returns null instead.
-            return _legoDevicesDict[deviceID] as ILEGODevice;
+            return _legoDevicesDict[deviceID];
         }
 
         internal ILEGODevice FindLegoDevice(JSONNode jsonNode)
@@ -145,7 +144,7 @@ namespace LEGODeviceUnitySDK
                 Debug.LogError("Could not find device with ID: " + deviceID);
                 return null;
             }
-            return _legoDevicesDict[deviceID] as ILEGODevice;
+            return _legoDevicesDict[deviceID];
         }
 
         internal ILEGOServiceExtended FindLegoService(JSONNode jsonNode)

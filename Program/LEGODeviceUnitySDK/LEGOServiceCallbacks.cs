@@ -26,7 +26,7 @@ namespace LEGODeviceUnitySDK
         /// </summary>
         public void LEServiceUpdateServiceData(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
             // This is a direct cast: a found service that is not a LEGOService throws here, while
             // a null result passes through and the update is skipped.
             var legoService = (LEGOService)FindLegoService(jsonNode);
@@ -35,21 +35,21 @@ namespace LEGODeviceUnitySDK
 
         public void LEServiceDidUpdateInputFormat(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
             var legoService = (LEGOService)FindLegoService(jsonNode);
             legoService?.DidUpdateInputFormat(jsonNode);
         }
 
         public void LEServiceDidUpdateValueData(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
             var legoService = (LEGOService)FindLegoService(jsonNode);
             legoService?.DidUpdateValueData(jsonNode);
         }
 
         public void LERGBLightDidUpdateColor(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
             // With "as", a message whose service is not an RGB light yields null and is dropped
             // without any error, unlike the cast used for the generic service updates.
             var legoRgbLight = FindLegoService(jsonNode) as LEGORGBLight;
@@ -58,56 +58,56 @@ namespace LEGODeviceUnitySDK
 
         public void LERGBLightDidUpdateColorIndex(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
             var legoRgbLight = FindLegoService(jsonNode) as LEGORGBLight;
             legoRgbLight?.DidUpdateColorIndex(jsonNode);
         }
 
         public void LEMotionSensorDidUpdateCount(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
-            var lEGOMotionSensor = FindLegoService(jsonNode) as LEGOMotionSensor;
-            lEGOMotionSensor?.DidUpdateCount(jsonNode);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
+            var legoMotionSensor = FindLegoService(jsonNode) as LEGOMotionSensor;
+            legoMotionSensor?.DidUpdateCount(jsonNode);
         }
 
         public void LEMotionSensorDidUpdateDistance(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
-            var lEGOMotionSensor = FindLegoService(jsonNode) as LEGOMotionSensor;
-            lEGOMotionSensor?.DidUpdateDistance(jsonNode);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
+            var legoMotionSensor = FindLegoService(jsonNode) as LEGOMotionSensor;
+            legoMotionSensor?.DidUpdateDistance(jsonNode);
         }
 
         public void LECurrentSensorDidUpdateMilliAmp(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
-            var lEGOCurrentSensor = FindLegoService(jsonNode) as LEGOCurrentSensor;
-            lEGOCurrentSensor?.DidUpdateMilliAmp(jsonNode);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
+            var legoCurrentSensor = FindLegoService(jsonNode) as LEGOCurrentSensor;
+            legoCurrentSensor?.DidUpdateMilliAmp(jsonNode);
         }
 
         public void LETiltSensorDidUpdateDirection(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
             var legoTiltSensor = FindLegoService(jsonNode) as LEGOTiltSensor;
             legoTiltSensor?.DidUpdateDirection(jsonNode);
         }
 
         public void LETiltSensorDidUpdateCrash(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
             var legoTiltSensor = FindLegoService(jsonNode) as LEGOTiltSensor;
             legoTiltSensor?.DidUpdateCrash(jsonNode);
         }
 
         public void LETiltSensorDidUpdateAngle(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
             var legoTiltSensor = FindLegoService(jsonNode) as LEGOTiltSensor;
             legoTiltSensor?.DidUpdateAngle(jsonNode);
         }
 
         public void LEVoltageSensorDidUpdateMilliVolts(string jsonData)
         {
-            var jsonNode = (JSONNode)JSONSerializer.ParseJSON(jsonData);
+            var jsonNode = JSONSerializer.ParseJSON(jsonData);
             var legoVoltageSensor = FindLegoService(jsonNode) as LEGOVoltageSensor;
             legoVoltageSensor?.DidUpdateMilliVolts(jsonNode);
         }

@@ -32,13 +32,12 @@ namespace LEGODeviceUnitySDK
             // ServiceData object.
             base.UpdateServiceData(jsonData);
 
-            var jsonNode = jsonData.GetDictionary();
+            var jsonDic = jsonData.GetDictionary();
             // Without a ServiceData entry, the previous MilliVolts value is kept.
-            if (jsonNode.ContainsKey("ServiceData"))
+            if (jsonDic.ContainsKey("ServiceData"))
             {
-                var serviceData = jsonNode["ServiceData"].GetDictionary();
-                var milliVolts = JSONNodeUtil.GetNode("MilliVolts", serviceData).GetFloat();
-                MilliVolts = milliVolts;
+                var serviceData = jsonDic["ServiceData"].GetDictionary();
+                MilliVolts = JSONNodeUtil.GetNode("MilliVolts", serviceData).GetFloat();
 
             }
         }
@@ -50,8 +49,8 @@ namespace LEGODeviceUnitySDK
         /// <param name="jsonData">Json data.</param>
         internal void DidUpdateMilliVolts(JSONNode jsonData)
         {
-            var jsonNode = jsonData.GetDictionary();
-            var milliVolts = JSONNodeUtil.GetNode("MilliVolts", jsonNode).GetFloat();
+            var jsonDic = jsonData.GetDictionary();
+            var milliVolts = JSONNodeUtil.GetNode("MilliVolts", jsonDic).GetFloat();
             // The prior reading is kept so listeners get both values, for example an old value of
             // 3900 and a new one of 4100.
             var oldMilliVolts = MilliVolts;
