@@ -144,10 +144,10 @@ namespace Messaging
             Dictionary<string, JSONNode> message = this.UnmarshallUDPDataPackage (receivedString);
             if (message != null) {
                 lock (this.receivedPackages) {
-                    if (this.receivedPackages.ContainsKey (message ["guid"].GetString ())) {
-                        this.receivedPackages.Remove (message ["guid"].GetString ());
+                    if (this.receivedPackages.ContainsKey (message [UdpLanBroadcastGuidKey].GetString ())) {
+                        this.receivedPackages.Remove (message [UdpLanBroadcastGuidKey].GetString ());
                     } else {
-                        this.receivedPackages.Add (message ["guid"].GetString (), message ["message"].GetString ());
+                        this.receivedPackages.Add (message [UdpLanBroadcastGuidKey].GetString (), message [UdpLanBroadcastMessageKey].GetString ());
                     }
                 }
             }
@@ -186,7 +186,7 @@ namespace Messaging
             JSONNode unmarshalledMessage = JSONSerializer.ParseJSON (data);
             if (unmarshalledMessage != null) {
                 Dictionary<string, JSONNode> json = unmarshalledMessage.GetDictionary ();
-                if (json != null && json.ContainsKey ("guid") && json.ContainsKey("timestamp") && json.ContainsKey("message")) {
+                if (json != null && json.ContainsKey (UdpLanBroadcastGuidKey) && json.ContainsKey(UdpLanBroadcastTimeStampKey) && json.ContainsKey(UdpLanBroadcastMessageKey)) {
                     return json;
                 } else {
                     Debug.LogWarning ("Throws away received UDP package while it is malformed - missing expected keys");
@@ -196,15 +196,9 @@ namespace Messaging
         }
 
         private JSONNode MarshallUDPDataPackageMessage(string message, Guid guid) {
-            string guidString = guid.ToString ();
-            string nowDateTimeString;
-            var now = DateTime.Now;
-            now = now.ToUniversalTime ();
-            nowDateTimeString = now.ToString ();
-
             var json = new Dictionary<string, object> () {
-                { UdpLanBroadcastGuidKey, guidString },
-                { UdpLanBroadcastTimeStampKey, nowDateTimeString },
+                { UdpLanBroadcastGuidKey, guid.ToString () },
+                { UdpLanBroadcastTimeStampKey, DateTime.Now.ToUniversalTime ().ToString () },
                 { UdpLanBroadcastMessageKey, message }
             };
             JSONNode marshalledMessage = JSONSerializer.ConvertDictionaryToJSONNode (json);
