@@ -227,8 +227,7 @@ public class VideoPlayerController : MonoBehaviour, IPointerClickHandler
 		if (CurrentVideoPlayer && !_isDraggingFlag)
 		{
 			// Update the progression of playback
-			var sliderValue = CurrentVideoPlayer.frame / (float)CurrentVideoPlayerFrameCount;
-			_playerSlider.value = sliderValue;
+			_playerSlider.value = CurrentVideoPlayer.frame / CurrentVideoPlayerFrameCount;
 		}
 	}
 
@@ -250,8 +249,7 @@ public class VideoPlayerController : MonoBehaviour, IPointerClickHandler
 		if (CurrentVideoPlayer)
 		{
 			// Update the video frame via the video slider
-			var newVideoFrame = (float)CurrentVideoPlayerFrameCount * _playerSlider.value;
-			CurrentVideoPlayer.frame = (long)newVideoFrame;
+			CurrentVideoPlayer.frame = (long)(CurrentVideoPlayerFrameCount * _playerSlider.value);
 			StopAllCoroutines();
 			StartCoroutine(DelayPlayAction());
 		}
@@ -266,8 +264,7 @@ public class VideoPlayerController : MonoBehaviour, IPointerClickHandler
 		// only once playback runs.
 		yield return null;
 		//Update the new video frame on the slider
-		var sliderValue = CurrentVideoPlayer.frame / (float)CurrentVideoPlayerFrameCount;
-		_playerSlider.value = sliderValue;
+		_playerSlider.value = CurrentVideoPlayer.frame / CurrentVideoPlayerFrameCount;
 		yield return null;
 		CurrentVideoPlayer?.Play();
 		yield return null;

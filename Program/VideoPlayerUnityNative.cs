@@ -97,11 +97,11 @@ public class VideoPlayerUnityNative : MonoBehaviour, IVideoPlayer
 			var previewDialog = GameObject.FindObjectOfType<CaptureToolPreviewDialog>();
 			if (previewDialog)
 			{
-				var p = previewDialog.GetComponent<RawImage>();
-				if (p)
+				var previewImage = previewDialog.GetComponent<RawImage>();
+				if (previewImage)
 				{
-					p.texture = renderTexture;
-					p.enabled = true;
+					previewImage.texture = renderTexture;
+					previewImage.enabled = true;
 				}
 			}
 		}
@@ -127,7 +127,7 @@ public class VideoPlayerUnityNative : MonoBehaviour, IVideoPlayer
 		audioSource.Play();
 		VideoPlayerController.Instance.CurrentVideoPlayer = vp;
 		// Publishing the frame count lets the controller's slider map frames to 0..1.
-		VideoPlayerController.Instance.CurrentVideoPlayerFrameCount = (float)vp.frameCount;
+		VideoPlayerController.Instance.CurrentVideoPlayerFrameCount = vp.frameCount;
 	}
 
 	void errorReceived(VideoPlayer source, string message)
