@@ -96,7 +96,6 @@ namespace UI
             view.DisplayBackgroundImage.sprite = null;
             view.ImageText.text = ClipName;
             view.userSound = true;
-            Button userSoundButton = newKey.GetComponentInChildren<Button>();
             ExtDebug.Log("added " + ClipName + " to userPreviews..");
             userPreviews.Add(view);
             views.Add(view);

@@ -19,7 +19,7 @@ namespace UI.Lobby
         {
             this.InputFieldBackground.sprite = ApplicationSpriteManager.Instance.Load("lobbyProjectRenameInputField");
             yield return null;
-            this.EnableDeviceNameEditing(false);
+            this.EnableTitleEditing(false);
         }
 
         void OnEnable()
@@ -36,7 +36,7 @@ namespace UI.Lobby
             // throws here.
             if (string.IsNullOrEmpty(value.Trim()))
             {
-                value = this.LobbyProject.Name;;
+                value = this.LobbyProject.Name;
             }
             // This is true whenever the entered value has the same length as the field's text.
             bool languageIsChanged = value.Length == TitleInput.text.Length;
@@ -78,7 +78,7 @@ namespace UI.Lobby
             this.TitleInput.text = title;
         }
 
-        private void EnableDeviceNameEditing(bool enable)
+        private void EnableTitleEditing(bool enable)
         {
             this.InputFieldBackground.gameObject.SetActive(enable);
             if (enable == true)
@@ -98,12 +98,12 @@ namespace UI.Lobby
 
         public void EndRename()
         {
-            this.EnableDeviceNameEditing(false);
+            this.EnableTitleEditing(false);
         }
 
         public void EnableEdit(bool show)
         {
-            this.EnableDeviceNameEditing(show);
+            this.EnableTitleEditing(show);
         }
     }
 }
