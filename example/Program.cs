@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The start: plays Unity's part. It builds the scene, runs its first frame, then reads commands from stdin, one a
+/// Entry point: plays Unity's part. It builds the scene, runs its first frame, then reads commands from stdin, one a
 /// line (see Commands), until `quit` or the end of input.
 /// </summary>
 public static class Program

@@ -1,4 +1,4 @@
-// Stand-in for Unity's video player (a renderer, not rebuilt; not Unity's code): nothing is decoded. Prepare()
+// Stand-in for Unity's video player (not Unity's code): nothing is decoded. Prepare()
 // succeeds on a later frame when the url names an existing file (one frame per KiB of it, at least one), else it
 // reports an error; a playing video advances one frame per engine frame.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-/* Stand-in for the macOS LEGO hub SDK plug-in: a device, not rebuilt; each call prints one line,
+/* Stand-in for the macOS LEGO hub SDK plug-in: each call prints one line,
    standin_send delivers a message as the hub SDK would, standin_set_devices sets what allDevices lists. */
 #include <stdio.h>
 #include <stdlib.h>

@@ -1,4 +1,4 @@
-/* Stand-in for the macOS camera recorder plug-in: a device, not rebuilt; each call prints one line,
+/* Stand-in for the macOS camera recorder plug-in: each call prints one line,
    standin_send delivers a message as the camera would. */
 #include <stdio.h>
 

@@ -1,4 +1,4 @@
-/* Stand-in for the macOS web view plug-in: a renderer, not rebuilt; each call prints one line,
+/* Stand-in for the macOS web view plug-in: each call prints one line,
    standin_send delivers a message as the page would. */
 #include <stdio.h>
 #include <stdlib.h>

@@ -1,4 +1,4 @@
-/* Stand-in for the macOS file picker plug-in: not rebuilt; each call prints one line and answers
+/* Stand-in for the macOS file picker plug-in: each call prints one line and answers
    with the path in OPENFILE_STANDIN_PATH, or NULL (cancelled) when it is unset. */
 #include <stdio.h>
 #include <stdlib.h>
