@@ -35,8 +35,6 @@ public class AdornerTests
         return GameObject.Find(name).GetComponent<DisplayBackgroundPictureView>();
     }
 
-    // Jobs
-
     [Fact]
     public void ColourPanelMarksTheCurrentColourAndAKeyWritesItsIndex()
     {
@@ -139,8 +137,6 @@ public class AdornerTests
             File.Delete(path);
         }
     }
-
-    // Rules
 
     [Fact]
     public void ReleaseOutsideThePanelHidesItOnlyFiveFramesAfterItOpened()

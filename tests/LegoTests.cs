@@ -9,21 +9,21 @@ using static LEGODeviceUnitySDK.LEGOMotor;
 public class LegoTests : IDisposable, ILEGODeviceManagerDelegate, ILEGORGBLightDelegate, ILEGOMotionSensorDelegate, ILEGOTiltSensorDelegate
 {
     readonly List<string> Heard = new List<string>();
-    void H(string heard) => Heard.Add(heard);
-    public void DeviceDidAppear(ILEGODevice d) => H("Appear " + d.DeviceID);
-    public void DeviceDidDisappear(ILEGODevice d) => H("Disappear " + d.DeviceID);
-    public void DidConnectoToDevice(ILEGODevice d) => H("Connect " + d.DeviceID);
-    public void DidDisconnectFromDevice(ILEGODevice d) => H("Disconnect " + d.DeviceID);
-    public void DidFailToConnectToDevice(ILEGODevice d) => H("Fail " + d.DeviceID);
-    public void DidUpdateInputFormat(LEGOService s, LEGOInputFormat o, LEGOInputFormat n) => H($"InputFormat {o.Mode} {n.Mode}");
-    public void DidUpdateValueData(LEGOService s, string o, string n) => H($"ValueData {o} {n}");
-    public void DidUpdateColor(LEGORGBLight s, Color o, Color n) => H($"Color {o.r} {n.r}");
-    public void DidUpdateColorIndex(LEGORGBLight s, int o, int n) => H($"ColorIndex {o} {n}");
-    public void DidUpdateCount(LEGOMotionSensor s, int o, int n) => H($"Count {o} {n}");
-    public void DidUpdateDistance(LEGOMotionSensor s, float o, float n) => H($"Distance {n}");
-    public void DidUpdateDirection(LEGOTiltSensor s, LEGOTiltSensor.TiltDirection o, LEGOTiltSensor.TiltDirection n) => H($"Direction {o} {n}");
-    public void DidUpdateCrash(LEGOTiltSensor s, Vector3 o, Vector3 n) => H($"Crash {n.z}");
-    public void DidUpdateAngle(LEGOTiltSensor s, Vector2 o, Vector2 n) => H($"Angle {o.x} {n.x}");
+    void Hear(string heard) => Heard.Add(heard);
+    public void DeviceDidAppear(ILEGODevice d) => Hear("Appear " + d.DeviceID);
+    public void DeviceDidDisappear(ILEGODevice d) => Hear("Disappear " + d.DeviceID);
+    public void DidConnectoToDevice(ILEGODevice d) => Hear("Connect " + d.DeviceID);
+    public void DidDisconnectFromDevice(ILEGODevice d) => Hear("Disconnect " + d.DeviceID);
+    public void DidFailToConnectToDevice(ILEGODevice d) => Hear("Fail " + d.DeviceID);
+    public void DidUpdateInputFormat(LEGOService s, LEGOInputFormat o, LEGOInputFormat n) => Hear($"InputFormat {o.Mode} {n.Mode}");
+    public void DidUpdateValueData(LEGOService s, string o, string n) => Hear($"ValueData {o} {n}");
+    public void DidUpdateColor(LEGORGBLight s, Color o, Color n) => Hear($"Color {o.r} {n.r}");
+    public void DidUpdateColorIndex(LEGORGBLight s, int o, int n) => Hear($"ColorIndex {o} {n}");
+    public void DidUpdateCount(LEGOMotionSensor s, int o, int n) => Hear($"Count {o} {n}");
+    public void DidUpdateDistance(LEGOMotionSensor s, float o, float n) => Hear($"Distance {n}");
+    public void DidUpdateDirection(LEGOTiltSensor s, LEGOTiltSensor.TiltDirection o, LEGOTiltSensor.TiltDirection n) => Hear($"Direction {o} {n}");
+    public void DidUpdateCrash(LEGOTiltSensor s, Vector3 o, Vector3 n) => Hear($"Crash {n.z}");
+    public void DidUpdateAngle(LEGOTiltSensor s, Vector2 o, Vector2 n) => Hear($"Angle {o.x} {n.x}");
 
     readonly LEGODeviceManager manager;
     readonly List<string> log = SceneFixture.Log;
@@ -60,7 +60,7 @@ public class LegoTests : IDisposable, ILEGODeviceManagerDelegate, ILEGORGBLightD
         return manager.FindLegoDevice(id);
     }
 
-    const string Appear = "LEDeviceManagerDeviceDidAppear", M = "LEDeviceManager";
+    const string Appear = "LEDeviceManagerDeviceDidAppear", Manager = "LEDeviceManager";
 
     public class Target : MonoBehaviour
     {
@@ -102,7 +102,7 @@ public class LegoTests : IDisposable, ILEGODeviceManagerDelegate, ILEGORGBLightD
         Send(Appear, id, ""","ConnectingState":1""");
         ILEGODevice device = manager.FindLegoDevice(id);
         Assert.Contains(device, manager.DevicesInState(DeviceState.DisconnectedAdvertising));
-        Send(M + "DeviceDidDisappear", id, ""","ConnectingState":0""");
+        Send(Manager + "DeviceDidDisappear", id, ""","ConnectingState":0""");
         Assert.Equal(DeviceState.DisconnectedNotAdvertising, device.State);
         Assert.Equal(new[] { "Appear lt-appear", "Disappear lt-appear" }, Heard);
     }
@@ -112,16 +112,16 @@ public class LegoTests : IDisposable, ILEGODeviceManagerDelegate, ILEGORGBLightD
     {
         string id = "lt-connect";
         Send(Appear, id);
-        Send(M + "WillStartConnectingToDevice", id);
+        Send(Manager + "WillStartConnectingToDevice", id);
         ILEGODevice device = manager.FindLegoDevice(id);
         Assert.Equal(DeviceState.Connecting, device.State);
         AddService(id, "5", "TiltSensor", 1);
         AddService(id, "6", "VoltageSensor");
         AddService(id, "7", "Motor", 0);
-        Send(M + "DidFinishInterrogatingDevice", id, ""","DeviceInfo":{"FirmwareRevision":"1.0.0.0"},"ConnectingState":4""");
+        Send(Manager + "DidFinishInterrogatingDevice", id, ""","DeviceInfo":{"FirmwareRevision":"1.0.0.0"},"ConnectingState":4""");
         Assert.Contains(device, manager.DevicesInState(DeviceState.Connected));
-        Send(M + "DidDisconnectFromDevice", id, ""","ConnectingState":1""");
-        Send(M + "DidFailToConnectToDevice", id);
+        Send(Manager + "DidDisconnectFromDevice", id, ""","ConnectingState":1""");
+        Send(Manager + "DidFailToConnectToDevice", id);
         Assert.Equal(new[] { "Appear lt-connect", "Connect lt-connect", "Disconnect lt-connect", "Fail lt-connect" }, Heard);
         Assert.Equal(new[] { "Analytics: Programming.RobotConnected 1.0.0.0 {0: Motor, 1: TiltSensor}", "Analytics: Programming.RobotConnectionDisconnect",
             "Analytics: Programming.RobotConnectionFailed" }, log.FindAll(line => line.StartsWith("Analytics")));

@@ -132,8 +132,7 @@ public class VideoTests : IDisposable
     public void SecondRequestWithinTwoSecondsIsDropped()
     {
         SceneFixture.Run("click ContentLibrary");
-        string first = VideoFile("video-tests-first.mp4", 40);
-        PlayFromPage(first);
+        PlayFromPage(VideoFile("video-tests-first.mp4", 40));
         int dropped = 0;
         controller.PlayVideo(VideoFile("video-tests-dropped.mp4", 40), default(Content.WebViewInsets), () => dropped++);
         // the accepted request's callback shows the web view again
